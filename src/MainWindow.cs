@@ -13,7 +13,6 @@ using HappyBa.Localization;
 using LightInject;
 using Mnk.Library.CodePlex;
 using Mnk.Library.Common.SaveLoad;
-using Mnk.Library.Common.Wpf;
 using Mnk.Library.WpfControls;
 using Mnk.Library.WpfControls.Dialogs;
 using OneInstanceMainWindow = Mnk.Library.WpfControls.OneInstance.MainWindow;
@@ -51,6 +50,8 @@ namespace HappyBa
       if (!OneInstanceMainWindow.Init(this)) return;
 
       Title = GetCaption();
+      DataContext = Config;
+      Profile.Configure(Config.Profiles, name => new Profile { Key = name }, Config.SelectedProfile, ProfileChanged);
 
       ThreadPool.QueueUserWorkItem(o => Container.GetInstance<IAutoUpdater>().TryUpdate(false));
 
@@ -78,6 +79,13 @@ namespace HappyBa
       // Dispose last, because the save and the log sending above both resolve services from the
       // container.
       Container.Dispose();
+    }
+
+    private void ProfileChanged(Profile profile) {
+      Config.SelectedProfile = profile?.Key;
+      // Clearing DataContext first makes the pages rebind to the selected profile.
+      DataContext = null;
+      DataContext = Config;
     }
 
     private void TabChanged(object sender, SelectionChangedEventArgs e) {

@@ -4,14 +4,10 @@ using System.Windows;
 using System.Windows.Controls;
 using HappyBa.Code;
 using HappyBa.Code.Data;
-using HappyBa.Code.DataProviders;
 using HappyBa.Code.Interfaces;
 using LightInject;
-using Mnk.Library.Common.Classes;
-using Mnk.Library.Common.Common;
 using Mnk.Library.Common.Models;
 using Mnk.Library.WpfControls.Dialogs;
-using Mnk.Library.WpfWinForms.WpfControls.TreeTable;
 using ProgressBar = System.Windows.Controls.ProgressBar;
 
 namespace HappyBa.Pages

@@ -3,7 +3,6 @@ using System.Linq;
 using System.Windows;
 using HappyBa.Code;
 using HappyBa.Code.Data;
-using HappyBa.Code.DataProviders;
 using HappyBa.Code.Interfaces;
 using LightInject;
 

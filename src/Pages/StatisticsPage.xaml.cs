@@ -5,7 +5,6 @@ using HappyBa.Code;
 using HappyBa.Code.Data;
 using HappyBa.Code.Interfaces;
 using Mnk.Library.Common.Log;
-using Mnk.Library.WpfControls.Components.ElementItem;
 using Mnk.Library.WpfControls.Components.Units;
 using System.Linq;
 using LightInject;

@@ -10,10 +10,10 @@ using HappyBa.Code.Reporting;
 using HappyBa.Localization;
 using Mnk.Library.Common.Log;
 using Mnk.Library.WpfControls;
-using Mnk.Library.WpfControls.Code.Dialogs;
 using Mnk.Library.WpfControls.Tools;
 using LightInject;
 using ServiceStack.Text;
+using Config = HappyBa.Code.Interfaces.Config;
 
 namespace HappyBa.Pages
 {

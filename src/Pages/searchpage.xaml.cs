@@ -8,6 +8,7 @@ using System.Windows.Controls;
 using HappyBa.Code;
 using HappyBa.Code.Data;
 using HappyBa.Code.Interfaces;
+using LightInject;
 using Mnk.Library.Common.Models;
 using Mnk.Library.WpfControls.Components.CheckableTreeView;
 using Node = Mnk.Library.WpfControls.Components.CheckableTreeView.Node;

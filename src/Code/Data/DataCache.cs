@@ -7,6 +7,7 @@ using Mnk.Library.Common.MT;
 using Mnk.Library.WpfControls;
 using Mnk.Library.WpfControls.Dialogs;
 using ServiceStack.Text;
+using Config = HappyBa.Code.Interfaces.Config;
 using HappyBa.Localization;
 
 namespace HappyBa.Code.Data

@@ -84,11 +84,11 @@ namespace HappyBa.Code.Data
 		}
 		public bool IsDeveloper(User user)
 		{
-			// Throws KeyNotFoundException for a user with no assignment, or one excluded by the
-			// search users.
-			var role = UserRoleAssociations[user.Id];
+			// A user with no stored role (no assignment, or one excluded by the search users) is
+			// not a developer.
+			string role;
 
-			return string.Equals(role, "Developer", StringComparison.OrdinalIgnoreCase);
+			return UserRoleAssociations.TryGetValue(user.Id, out role) && string.Equals(role, "Developer", StringComparison.OrdinalIgnoreCase);
 		}
 		public bool IsUserStory(UIStatebleEntityBase entity)
 		{

@@ -192,3 +192,120 @@ namespace HappyBa.Code.Data
         }
     }
 }
+
+namespace HappyBa.Code.Data
+{
+    /// <summary>
+    /// Target Process REST API v1 objects, read from the server and written to cache.json with
+    /// ServiceStack.Text.
+    /// </summary>
+    internal class EntityBase : NamedBase
+    {
+        public string Description { get; set; }
+        public DateTime? StartDate { get; set; }
+        public DateTime? EndDate { get; set; }
+        public DateTime? ModifyDate { get; set; }
+        public DateTime? LastCommentDate { get; set; }
+        public EntityType EntityType { get; set; }
+        public User Owner { get; set; }
+        public List<CustomField> CustomFields { get; set; }
+    }
+
+    internal class StatebleEntityBase : EntityBase
+    {
+        public EntityState EntityState { get; set; }
+    }
+
+    internal class EstimatableEntityBase : StatebleEntityBase
+    {
+        public decimal Effort { get; set; }
+        public decimal EffortCompleted { get; set; }
+        public decimal EffortToDo { get; set; }
+        public decimal TimeSpent { get; set; }
+        public decimal TimeRemain { get; set; }
+        public DateTime? PlannedStartDate { get; set; }
+        public DateTime? PlannedEndDate { get; set; }
+        public Priority Priority { get; set; }
+        public NamedBase Release { get; set; }
+        public NamedBase Feature { get; set; }
+        public NamedBase Iteration { get; set; }
+    }
+
+    /// <summary>
+    /// A release, feature or iteration; Type tells which, and is set by the receiver.
+    /// </summary>
+    internal class Project : EntityBase
+    {
+        public Interfaces.ProjectType Type { get; set; }
+    }
+
+    internal class UserStory : EstimatableEntityBase
+    {
+    }
+
+    internal class Bug : EstimatableEntityBase
+    {
+        public NamedBase UserStory { get; set; }
+    }
+
+    internal class Task : EstimatableEntityBase
+    {
+        public NamedBase UserStory { get; set; }
+    }
+
+    internal class Impediment : StatebleEntityBase
+    {
+        public NamedBase Assignable { get; set; }
+    }
+
+    internal class Assignment : Base
+    {
+        public NamedBase Assignable { get; set; }
+        public Role Role { get; set; }
+        public User GeneralUser { get; set; }
+    }
+
+    internal class Comment : Base
+    {
+        public NamedBase General { get; set; }
+        public string Description { get; set; }
+        public User Owner { get; set; }
+        public DateTime CreateDate { get; set; }
+    }
+
+    internal class Time : Base
+    {
+        public User User { get; set; }
+        public NamedBase Assignable { get; set; }
+        public DateTime Date { get; set; }
+        public decimal Spent { get; set; }
+    }
+
+    internal class User : Base
+    {
+        public string FirstName { get; set; }
+        public string LastName { get; set; }
+
+        public override string ToString()
+        {
+            // The ignore list and the report match users on this text.
+            return FirstName + " " + LastName;
+        }
+    }
+
+    internal class Role : NamedBase
+    {
+    }
+
+    internal class EntityType : NamedBase
+    {
+    }
+
+    internal class EntityState : NamedBase
+    {
+    }
+
+    internal class Priority : NamedBase
+    {
+    }
+}

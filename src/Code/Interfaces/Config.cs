@@ -39,7 +39,7 @@ namespace HappyBa.Code.Interfaces
         /// Profile keys match the selected name ignoring case, so "Main" selects "main". Returns
         /// null when no profile has that key.
         /// </summary>
-        internal Profile Current => this.Profiles.FirstOrDefault(x => string.Equals(x.Key, this.SelectedProfile, StringComparison.OrdinalIgnoreCase));
+        public Profile Current => this.Profiles.FirstOrDefault(x => string.Equals(x.Key, this.SelectedProfile, StringComparison.OrdinalIgnoreCase));
 
         /// <summary>
         /// Each character from Path.GetInvalidPathChars becomes '_', so "a|b" gives "a_b". Valid

@@ -31,19 +31,4 @@ namespace HappyBa.Code.Interfaces
         }
     }
 
-    interface IDataCache
-    {
-        IMetrics Metrics { get; }
-        void Collect(IUpdater updater);
-    }
-
-    interface IDataCollector
-    {
-        /// <summary>
-        /// Set-only; DataCollector invokes it after each successful rebind.
-        /// </summary>
-        EventHandler<EventArgs> OnDataChanged { set; }
-        void Collect();
-    }
-
 }

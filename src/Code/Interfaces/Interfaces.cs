@@ -19,14 +19,6 @@ namespace HappyBa.Code.Interfaces
         }
     }
 
-    interface IDataReceiver
-    {
-        /// <summary>
-        /// The returned data is written to the cache file and becomes the new Metrics.
-        /// </summary>
-        Data.ReceivedData Receive(IUpdater updater, IEnumerable<ProjectInfo> projects);
-    }
-
     internal class ValidationContext
     {
         public IMetrics Metrics { get; set; }
