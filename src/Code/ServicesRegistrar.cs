@@ -42,6 +42,10 @@ namespace HappyBa.Code
 			// Logger should be inited once per lifetime,
 			// it doing it here for all future wups
 			LogManager.Init(new MultiplyLog(new FileLog(ErrorsLogsPath), new MessageBoxLog()), new FileLog(Path.Combine(Folders.UserLogsFolder, "HappyBa.Info.log")));
+
+			// The warning files are read back as ValidationResult[], whose entities are written
+			// without type names: ServiceStack.Text reads no runtime type that is not whitelisted.
+			ServiceStack.Text.JsConfig.ExcludeTypeInfo = true;
 		}
 		/// <summary>
 		/// Each call builds a fresh container; PerContainerLifetime services are singletons only
