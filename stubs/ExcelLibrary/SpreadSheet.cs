@@ -75,28 +75,8 @@ namespace ExcelLibrary.SpreadSheet
                 var sheetRow = sheet.CreateRow(row.Key);
                 foreach (var cell in row.Value)
                 {
-                    var sheetCell = sheetRow.CreateCell(cell.Key);
-                    var value = cell.Value?.Value;
-                    if (value is string text)
-                    {
-                        sheetCell.SetCellValue(text);
-                    }
-                    else if (value is bool flag)
-                    {
-                        sheetCell.SetCellValue(flag);
-                    }
-                    else if (value is DateTime date)
-                    {
-                        sheetCell.SetCellValue(date);
-                    }
-                    else if (value is IConvertible && !(value is char))
-                    {
-                        sheetCell.SetCellValue(Convert.ToDouble(value));
-                    }
-                    else if (value != null)
-                    {
-                        sheetCell.SetCellValue(value.ToString());
-                    }
+                    // The report writes text only.
+                    sheetRow.CreateCell(cell.Key).SetCellValue(Convert.ToString(cell.Value?.Value));
                 }
             }
 
