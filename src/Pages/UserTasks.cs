@@ -20,5 +20,10 @@ namespace HappyBa.Pages
             // accessed.
             get { return Items.Select(x => new NodeEntityAdapter(x)).Cast<IHasChildren>().ToArray(); }
         }
+
+        public override string ToString()
+        {
+            return Entity.ToString();
+        }
     }
 }

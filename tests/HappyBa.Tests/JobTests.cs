@@ -6,6 +6,7 @@ using HappyBa.Code;
 using HappyBa.Code.Data;
 using HappyBa.Code.Interfaces;
 using HappyBa.Code.Statistics;
+using HappyBa.Pages;
 using Mnk.Library.Common.UI.Model;
 using Xunit;
 
@@ -92,6 +93,28 @@ namespace HappyBa.Tests
             Assert.Equal(new[] { DataBuilder.Ann }, metrics.Users);
             Assert.Equal(new[] { "Developer" }, metrics.Roles);
             Assert.Equal(new[] { "Done", "In Development" }, metrics.States);
+        }
+
+        [Fact]
+        public void TasksInProgressListItemsInDevelopmentUnderTheDeveloper()
+        {
+            var data = new DataBuilder();
+            data.Story(10, "In Development");
+            data.Task(20, 10, "In Development", developer: DataBuilder.Ann);
+            data.Task(21, 10, "Done", developer: DataBuilder.Ann);
+            data.Bug(30, 10, "Rework", developer: DataBuilder.Ann);
+            var metrics = data.Metrics();
+
+            var inProgress = metrics.Bugs.Cast<UIEstimatableEntityBase>().Concat(metrics.Tasks).Where(metrics.IsInProgress).ToArray();
+            var developer = metrics.Users.Single(metrics.IsDeveloper);
+            var node = new UserTasks
+            {
+                Entity = developer,
+                Items = inProgress.Where(i => i.Assignments.Any(a => a.GeneralUser.Id == developer.Id)).Cast<UIStatebleEntityBase>().ToArray()
+            };
+
+            Assert.Equal("Ann Dev", node.ToString());
+            Assert.Equal(new[] { "Bug:30 E30", "Task:20 E20" }, node.Children.Select(x => x.ToString()));
         }
 
         internal static IList<IValidator> Validators()
