@@ -9,33 +9,20 @@ using Mnk.Library.WpfControls.Tools;
 
 namespace Mnk.Library.WpfControls.Components.Units
 {
-    public class ListBoxUnit : DockPanel
+    public class ListBoxUnit : EditableUnit
     {
         private readonly TextBlock captionBlock = new TextBlock();
         private readonly ListBox listBox = new ListBox { DisplayMemberPath = "Key" };
         private readonly ComboBox comboBox = new ComboBox { IsEditable = true };
-        private Action<string> addItem;
-        private Action<object> removeItem;
 
         public ListBoxUnit()
         {
-            var add = new Button { Content = "Add" };
-            var remove = new Button { Content = "Remove" };
-            var input = new DockPanel();
-            SetDock(remove, Dock.Right);
-            SetDock(add, Dock.Right);
-            input.Children.Add(remove);
-            input.Children.Add(add);
-            input.Children.Add(comboBox);
-
+            var input = CreateInputRow(comboBox, () => comboBox.Text, () => listBox.SelectedItem);
             SetDock(captionBlock, Dock.Top);
             SetDock(input, Dock.Bottom);
             Children.Add(captionBlock);
             Children.Add(input);
             Children.Add(listBox);
-
-            add.Click += (o, e) => addItem?.Invoke(comboBox.Text.Trim());
-            remove.Click += (o, e) => removeItem?.Invoke(listBox.SelectedItem);
         }
 
         public void ConfigureInputTextList(string caption, ObservableCollection<Data> items, IList<string> values,
@@ -49,28 +36,14 @@ namespace Mnk.Library.WpfControls.Components.Units
                 Sort(items);
             }
 
-            addItem = text =>
+            Edit(items, text => new Data { Key = text }, item =>
             {
-                if (text.Length == 0
-                    || items.Any(x => string.Equals(x.Key, text, StringComparison.OrdinalIgnoreCase))
-                    || (validator != null && !validator(text)))
-                {
-                    return;
-                }
-                items.Add(new Data { Key = text });
                 if (sort)
                 {
                     Sort(items);
                 }
                 comboBox.Text = string.Empty;
-            };
-            removeItem = item =>
-            {
-                if (item is Data value)
-                {
-                    items.Remove(value);
-                }
-            };
+            }, validator);
         }
 
         private static void Sort(ObservableCollection<Data> items)
