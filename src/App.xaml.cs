@@ -83,8 +83,9 @@ namespace HappyBa
                 this.log.Write("Sorry, unhandled exception occured. Application will be terminated.\nPlease contact with author to fix this issue.\nYou can try restart application to continue working...");
             }
 
-            // Exit code -1 marks the abnormal termination.
-            this.Shutdown(-1);
+            // Exit code -1 marks the abnormal termination. Handlers may run on a background thread,
+            // so the shutdown goes through the UI dispatcher.
+            this.Dispatcher.Invoke(() => this.Shutdown(-1));
         }
     }
 }

@@ -50,6 +50,18 @@ namespace HappyBa.Tests
         }
 
         [Fact]
+        public void ProfileCloneKeepsProjectSettings()
+        {
+            var profile = new Profile { Key = "main" };
+            profile.Projects.Add(new Code.Interfaces.Project { Key = "R1", IsChecked = true, PlannedEndDate = new DateTime(2026, 3, 1), Type = ProjectType.Feature });
+
+            var project = ((Profile)profile.Clone()).Projects.Single();
+
+            Assert.Equal(new DateTime(2026, 3, 1), project.PlannedEndDate);
+            Assert.True(project.IsChecked && project.Key == "R1" && project.Type == ProjectType.Feature);
+        }
+
+        [Fact]
         public void EffortRules()
         {
             var data = new DataBuilder();
@@ -118,15 +130,21 @@ namespace HappyBa.Tests
             data.Task(23, 13, "Done");
             data.Bug(33, 13, "Done");
             data.Impediment(41, 13, "Open");
+            data.Story(14, "In Development");
+            data.Task(24, 14, "Done");
+            data.Story(15, "Done");
+            data.Bug(35, 15, "Open");
 
             foreach (var validator in new IValidator[] { new Validators.TasksAndBugsRelatedWithStory(), new Validation.IfAllTasksAndBugsAreDoneStoryShouldBeDoneValidator() })
             {
                 var messages = data.Validate(validator).Select(x => x.Message).ToArray();
 
-                Assert.Equal(3, messages.Length);
+                Assert.Equal(5, messages.Length);
                 Assert.StartsWith("UserStory: 10 should be Done", messages[0]);
                 Assert.StartsWith("UserStory: 11 shouldn't be Done", messages[1]);
                 Assert.StartsWith("UserStory: 12 shouldn't be Done", messages[2]);
+                Assert.StartsWith("UserStory: 14 should be Done", messages[3]);
+                Assert.StartsWith("UserStory: 15 shouldn't be Done", messages[4]);
             }
         }
 

@@ -42,10 +42,10 @@ namespace HappyBa.Code.Interfaces
         public Profile Current => this.Profiles.FirstOrDefault(x => string.Equals(x.Key, this.SelectedProfile, StringComparison.OrdinalIgnoreCase));
 
         /// <summary>
-        /// Each character from Path.GetInvalidPathChars becomes '_', so "a|b" gives "a_b". Valid
+        /// Each character from Path.GetInvalidFileNameChars becomes '_', so "a/b" gives "a_b". Valid
         /// characters are kept as they are.
         /// </summary>
-        internal string UserFolderName => Path.GetInvalidPathChars().Aggregate(this.SelectedProfile, (str, x) => str.Replace(x, '_'));
+        internal string UserFolderName => Path.GetInvalidFileNameChars().Aggregate(this.SelectedProfile, (str, x) => str.Replace(x, '_'));
     }
 
     /// <summary>
@@ -150,6 +150,7 @@ namespace HappyBa.Code.Interfaces
                    {
                        IsChecked = this.IsChecked,
                        Key = this.Key,
+                       PlannedEndDate = this.PlannedEndDate,
                        Type = this.Type
                    };
         }

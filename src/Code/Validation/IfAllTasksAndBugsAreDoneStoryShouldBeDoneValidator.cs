@@ -13,9 +13,8 @@ namespace HappyBa.Code.Validation
 
         public IEnumerable<ValidationResult> Validate(ValidationContext context)
         {
-            // Stories lacking either bugs or tasks are never checked, even if the other kind
-            // exists.
-            foreach (var entity in context.Metrics.UserStories.Where(x => x.Bugs.Any() && x.Tasks.Any()))
+            // Stories with neither bugs nor tasks are never checked.
+            foreach (var entity in context.Metrics.UserStories.Where(x => x.Bugs.Any() || x.Tasks.Any()))
             {
                 var childsDone = entity.Bugs.All(context.Metrics.IsFinished) && entity.Tasks.All(context.Metrics.IsFinished);
 

@@ -27,16 +27,16 @@ namespace HappyBa.Code.Validators
         /// </returns>
         public IEnumerable<ValidationResult> Validate(ValidationContext context)
         {
-            // Only stories that have both bugs and tasks are checked; a story with only tasks,
-            // only bugs or neither is never reported.
+            // Only stories that have bugs or tasks are checked; a story with neither is never
+            // reported.
             var entities = from x in context.Metrics.UserStories
-                           where x.Bugs.Any() && x.Tasks.Any()
+                           where x.Bugs.Any() || x.Tasks.Any()
                            select x;
 
             foreach (UIUserStory entity in entities)
             {
-                // All() is true on an empty sequence, but the filter above guarantees both lists
-                // are non-empty here.
+                // All() is true on an empty sequence, so a story with only tasks or only bugs is
+                // judged by those alone.
                 bool isAllBugsAndTasksAreDone = entity.Bugs.All(context.Metrics.IsFinished)
                     && entity.Tasks.All(context.Metrics.IsFinished);
                 if (!context.Metrics.IsFinished(entity) && isAllBugsAndTasksAreDone)
