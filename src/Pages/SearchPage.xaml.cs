@@ -16,7 +16,7 @@ using Node = Mnk.Library.WpfControls.Components.CheckableTreeView.Node;
 namespace HappyBa.Pages
 {
 	/// <summary>
-	/// Interaction logic for searchPage.xaml
+	/// Interaction logic for SearchPage.xaml
 	/// </summary>
 	public partial class SearchPage
 	{
