@@ -46,7 +46,7 @@ namespace HappyBa.Code.Validation
             {
                 // The role name is compared exactly, so a different case or spacing does not count
                 // as a BA.
-                if (!entity.Assignments.Any(x => string.Equals(x.Role.Name, "Business Analyst")))
+                if (!entity.Assignments.Any(x => string.Equals(x.Role.Name, Constants.BARole)))
                 {
                     yield return new ValidationResult(string.Format("{0}: {1} should have assigned BA", entity.EntityType.Name, entity.Id), ValidationResultType.Error);
                 }

@@ -13,7 +13,7 @@ namespace HappyBa.Code.Validators
             {
                 // Matching is ordinal and case-sensitive, so a role named "business analyst" does
                 // not count as a BA.
-                if (!story.Assignments.Any(x => String.Equals(x.Role.Name, "Business Analyst")))
+                if (!story.Assignments.Any(x => String.Equals(x.Role.Name, Constants.BARole)))
                 {
                     yield return new ValidationResult(
                         String.Format(
