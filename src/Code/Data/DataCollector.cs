@@ -29,7 +29,7 @@ namespace HappyBa.Code.Data
 
         public void Collect()
         {
-            var owner = (MainWindow) Application.Current.MainWindow;
+            var owner = Application.Current.MainWindow;
             DialogsCache.ShowProgress(
                 u => Collect(u, owner),
                 HappyBaLang.CollectProjectsInformation,

@@ -140,19 +140,19 @@ namespace HappyBa.Code.Data
 			
 			// Keyed by user id, so a user with several assignments gets the role of the first
 			// assignment met in entity order; later roles are ignored.
-			var associatins = Assignables.GroupBy(x => x.GeneralUser.Id).ToDictionary(x => x.First().GeneralUser, x => x.First().Role.Name);
+			var associations = Assignables.GroupBy(x => x.GeneralUser.Id).ToDictionary(x => x.First().GeneralUser, x => x.First().Role.Name);
 			if(search != null)
 			{
 				// Only users listed in the search survive; everything derived below (roles, users,
 				// times) follows this filtered set.
-				associatins = associatins.Where(x => search.Users.Contains(x.Key.Id)).ToDictionary(x => x.Key, x => x.Value);
+				associations = associations.Where(x => search.Users.Contains(x.Key.Id)).ToDictionary(x => x.Key, x => x.Value);
 				Impediments = Impediments.Where(x => CanInclude(x, search)).ToArray();
 			}
 
-			UserRoleAssociations = associatins.ToDictionary(x => x.Key.Id, x => x.Value);
-			Users = associatins.Select(x => x.Key).OrderBy(x => x.FirstName).ToArray();
+			UserRoleAssociations = associations.ToDictionary(x => x.Key.Id, x => x.Value);
+			Users = associations.Select(x => x.Key).OrderBy(x => x.FirstName).ToArray();
 
-			Roles = new SortedSet<string>(associatins.Select(x => x.Value));
+			Roles = new SortedSet<string>(associations.Select(x => x.Value));
 
 			Types = new SortedSet<string>(EstimatableEntities.Select(x => x.EntityType.Name));
 
@@ -201,14 +201,13 @@ namespace HappyBa.Code.Data
 			{
 				return true;
 			}
-			var sItem = item;
-			if(sItem != null)
+			if(item != null)
 			{
-				if(!search.States.Any(x => string.Equals(x, sItem.EntityState.Name)))
+				if(!search.States.Any(x => string.Equals(x, item.EntityState.Name)))
 				{
 					return false;
 				}
-				var eItem = sItem as UIEstimatableEntityBase;
+				var eItem = item as UIEstimatableEntityBase;
 				if(eItem != null)
 				{
 					// An entity with no assignments is kept regardless of user and role, but only

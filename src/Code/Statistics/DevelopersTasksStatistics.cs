@@ -11,11 +11,9 @@ namespace HappyBa.Code.Statistics
         {
             foreach (var user in metrics.Users.Where(metrics.IsDeveloper))
             {
-                // Copies the loop variable so the lambda captures this iteration's user.
-                var user1 = user;
                 // Finished tasks and bugs with at least one assignment to this user by Id; an item
                 // assigned to several developers counts for each.
-                var works = metrics.Tasks.Cast<UIEstimatableEntityBase>().Concat(metrics.Bugs).Where(metrics.IsFinished).Where(x => x.Assignments.Any(y => y.GeneralUser.Id == user1.Id)).ToArray();
+                var works = metrics.Tasks.Cast<UIEstimatableEntityBase>().Concat(metrics.Bugs).Where(metrics.IsFinished).Where(x => x.Assignments.Any(y => y.GeneralUser.Id == user.Id)).ToArray();
 
                 yield return string.Format("{0}: Tasks done: {1}, Bugs fixed: {2} {3}", user, works.Count(metrics.IsTask), works.Count(metrics.IsBug), GetAverageExecutionTime(user, works));
             }

@@ -14,7 +14,7 @@ namespace HappyBa.Code.Validation
     {
         public IEnumerable<ValidationResult> Validate(ValidationContext context)
         {
-            foreach (var entity in context.Metrics.Tasks.Cast<UIEstimatableEntityBase>().Concat(context.Metrics.Bugs.Cast<UIEstimatableEntityBase>()).Where(x => x.Effort > 0m))
+            foreach (var entity in context.Metrics.Tasks.Cast<UIEstimatableEntityBase>().Concat(context.Metrics.Bugs).Where(x => x.Effort > 0m))
             {
                 // Only the first assignment whose user is a developer counts; with none, the
                 // message names an empty user.

@@ -25,13 +25,10 @@ namespace HappyBa.Code.Validators
                                     .Where(x => !context.IgnoreEmployees.Contains(x.ToString()));
             foreach (var u in developers)
             {
-                // Copies the loop variable so the lambda below captures this developer, not a
-                // shared variable (C# before version 5 reuses it).
-                var user = u;
                 // User stories are left out, so only tasks and bugs count; an item counts once
                 // even if the developer has several assignments on it.
                 var inDevTasks =
-                    context.Metrics.EstimatableEntities.Where(x => x.Assignments.Any(y => y.GeneralUser.Id == user.Id) &&
+                    context.Metrics.EstimatableEntities.Where(x => x.Assignments.Any(y => y.GeneralUser.Id == u.Id) &&
                                                                    !(x is UIUserStory))
                            .Where(context.Metrics.IsInProgress)
                            .ToArray();

@@ -19,10 +19,6 @@ namespace HappyBa.Code.Validators
         {
             foreach (var times in context.Metrics.UserTimes)
             {
-                // Copy of the loop variable for the lambda below, so the query captures this
-                // user's entry and not the shared iteration variable.
-                var currentTimes = times;
-
                 if (!context.Metrics.IsDeveloper(times.Key))
                 {
                     continue;
@@ -38,7 +34,7 @@ namespace HappyBa.Code.Validators
                 // Any time entry whose assignable id matches a user story counts, since time
                 // belongs on tasks or bugs.
                 var problems =
-                    context.Metrics.UserStories.Where(x => currentTimes.Value.Any(y => x.Id == y.Assignable.Id))
+                    context.Metrics.UserStories.Where(x => times.Value.Any(y => x.Id == y.Assignable.Id))
                         .ToArray();
                 if (problems.Any())
                 {
